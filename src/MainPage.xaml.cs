@@ -13,10 +13,8 @@ using System.Windows.Input;
 using System.IO.IsolatedStorage;
 using System.IO;
 
-using Microsoft.Phone.Info;
 using System.Windows.Threading;
 
-using System.Windows.Media.Animation;
 
 using Microsoft.Phone.Tasks;
 
