@@ -28,10 +28,10 @@ namespace _9_Keyboard
         /// Setting keys shared with the settings page; the defaults apply until a value has been
         /// saved.
         /// </summary>
-        const string soundToggleKeyName = "soundToggle";
-        const string vibrationToggleKeyName = "vibrationToggle";
-        const bool soundToggleDefault = false;
-        const bool vibrationToggleDefault = true;
+        internal const string soundToggleKeyName = "soundToggle";
+        internal const string vibrationToggleKeyName = "vibrationToggle";
+        internal const bool soundToggleDefault = false;
+        internal const bool vibrationToggleDefault = true;
 
         PhoneNumberChooserTask phoneNumberChooserTask;
         System.Windows.Threading.DispatcherTimer tickerTimer = new DispatcherTimer();

@@ -106,5 +106,19 @@ namespace _9_Keyboard.Tests
             PhoneApplicationPage page = (PhoneApplicationPage)((PhoneApplicationFrame)Application.Current.RootVisual).Content;
             Assert.Equal(1000, ((ScrollViewer)page.FindName("mainScrollViewer")).VerticalOffset);
         }
+
+        [Fact]
+        public void ASettingChangedOnTheSettingsPageReachesTheNextKeyPress()
+        {
+            string shown = Run("tap button2\nappbar settings\nshow soundToggle\nshow vibrationToggle\ntap vibrationToggle\ntap soundToggle\nback\nshow messageInput\ntap button2");
+            Assert.Equal("[vibrate] 45 ms\nsoundToggle: False\nvibrationToggle: True\nmessageInput: a\n", shown);
+            Assert.Equal(true, this.settings["soundToggle"]);
+        }
+
+        [Fact]
+        public void TheAboutPageOpensAndBackReturns()
+        {
+            Assert.Equal("[vibrate] 45 ms\nappTitle: 9 Keyboard\nmessageInput: a\n", Run("tap button2\nappbar about\nshow appTitle\nback\nshow messageInput"));
+        }
     }
 }

@@ -58,6 +58,7 @@ public static class Emulator
                     Console.WriteLine(words[1] + ": " + element switch
                     {
                         TextBlock text => text.Text,
+                        CheckBox box => box.IsChecked.ToString(),
                         Rectangle shape => shape.Fill.Color.ToString(),
                         _ => element.Height.ToString()
                     });

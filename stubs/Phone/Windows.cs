@@ -65,7 +65,7 @@ namespace System.Windows
                 }
                 else if (type.GetProperty(name) is PropertyInfo p)
                 {
-                    p.SetValue(target, TypeDescriptor.GetConverter(p.PropertyType).ConvertFromInvariantString(attribute.Value));
+                    p.SetValue(target, p.PropertyType == typeof(object) ? attribute.Value : TypeDescriptor.GetConverter(p.PropertyType).ConvertFromInvariantString(attribute.Value));
                 }
             }
             foreach (XElement child in xaml.Elements())
@@ -167,10 +167,26 @@ namespace System.Windows.Controls
         public object Content { get; set; }
     }
 
-    public class Button : ContentControl
+    public class ButtonBase : ContentControl
     {
         public event EventHandler<RoutedEventArgs> Click;
         public override void TouchUp() => this.Click?.Invoke(this, new RoutedEventArgs());
+    }
+
+    public class Button : ButtonBase { }
+
+    public class CheckBox : ButtonBase
+    {
+        public bool? IsChecked { get; set; } = false;
+
+        /// <summary>
+        /// A touch toggles the box, then raises Click.
+        /// </summary>
+        public override void TouchUp()
+        {
+            this.IsChecked = !this.IsChecked;
+            base.TouchUp();
+        }
     }
 
     public class TextBlock : FrameworkElement
