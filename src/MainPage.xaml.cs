@@ -464,13 +464,14 @@ namespace _9_Keyboard
         }
 
         /// <summary>
-        /// The dot key appends directly without touching pendingCharacter or the ticker, so it
-        /// never cycles. Its page focus and colour reset happen in Click instead.
+        /// The dot key appends directly and ends the pending letter, so it never cycles. Its page
+        /// focus and colour reset happen in Click instead.
         /// </summary>
         private void buttonDot_Focus(object sender, RoutedEventArgs e)
         {
             highlightKey("dot");
             onButtonPress();
+            pendingCharacter = "";
             messageInput.Text += ".";
         }
 
@@ -498,6 +499,7 @@ namespace _9_Keyboard
             this.tickerMode = 0;
             highlightKey("delete");
             onButtonPress();
+            pendingCharacter = "";
 
                 delete(1);
         }

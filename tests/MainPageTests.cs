@@ -120,5 +120,17 @@ namespace _9_Keyboard.Tests
         {
             Assert.Equal("[vibrate] 45 ms\nappTitle: 9 Keyboard\nmessageInput: a\n", Run("tap button2\nappbar about\nshow appTitle\nback\nshow messageInput"));
         }
+
+        [Fact]
+        public void DotEndsThePendingLetter()
+        {
+            Assert.EndsWith("messageInput: a.a\n", Run("tap button2\ntap buttonDot\ntap button2\nshow messageInput"));
+        }
+
+        [Fact]
+        public void DeleteEndsThePendingLetter()
+        {
+            Assert.EndsWith("messageInput: xa\n", Run("tap button9\ntap button9\ntap button2\ntap buttonDelete\ntap button2\nshow messageInput"));
+        }
     }
 }
