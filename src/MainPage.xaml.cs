@@ -118,30 +118,30 @@ namespace _9_Keyboard
         /// </summary>
         private void resetKeyColors()
         {
-            SolidColorBrush red;
+            SolidColorBrush idleBrush;
             if ((System.Windows.Visibility)this.Resources["PhoneLightThemeVisibility"] == System.Windows.Visibility.Visible) {
-                red = new SolidColorBrush(Color.FromArgb(255, 253, 253, 253));
+                idleBrush = new SolidColorBrush(Color.FromArgb(255, 253, 253, 253));
             }
             else
             {
-                red = new SolidColorBrush(Color.FromArgb(255, 70, 70, 70));
+                idleBrush = new SolidColorBrush(Color.FromArgb(255, 70, 70, 70));
             }
 
-            this.button1Rectangle.Fill = red;
-            this.button2Rectangle.Fill = red;
-            this.button3Rectangle.Fill = red;
-            this.button4Rectangle.Fill = red;
-            this.button5Rectangle.Fill = red;
-            this.button6Rectangle.Fill = red;
-            this.button7Rectangle.Fill = red;
-            this.button8Rectangle.Fill = red;
-            this.button9Rectangle.Fill = red;
-            this.button0Rectangle.Fill = red;
-            this.buttonStarRectangle.Fill = red;
-            this.buttonSpaceRectangle.Fill = red;
-            this.buttonDotRectangle.Fill = red;
-            this.buttonSmileysRectangle.Fill = red;
-            this.buttonDeleteRectangle.Fill = red;
+            this.button1Rectangle.Fill = idleBrush;
+            this.button2Rectangle.Fill = idleBrush;
+            this.button3Rectangle.Fill = idleBrush;
+            this.button4Rectangle.Fill = idleBrush;
+            this.button5Rectangle.Fill = idleBrush;
+            this.button6Rectangle.Fill = idleBrush;
+            this.button7Rectangle.Fill = idleBrush;
+            this.button8Rectangle.Fill = idleBrush;
+            this.button9Rectangle.Fill = idleBrush;
+            this.button0Rectangle.Fill = idleBrush;
+            this.buttonStarRectangle.Fill = idleBrush;
+            this.buttonSpaceRectangle.Fill = idleBrush;
+            this.buttonDotRectangle.Fill = idleBrush;
+            this.buttonSmileysRectangle.Fill = idleBrush;
+            this.buttonDeleteRectangle.Fill = idleBrush;
         }
 
         private void highlightKey(string key)
@@ -149,54 +149,54 @@ namespace _9_Keyboard
             resetKeyColors();
             // Theme accent colour for the pressed key. Key names not in the switch leave every key
             // idle.
-            SolidColorBrush blue = Application.Current.Resources["PhoneAccentBrush"] as SolidColorBrush;
+            SolidColorBrush accentBrush = Application.Current.Resources["PhoneAccentBrush"] as SolidColorBrush;
 
             switch (key)
             {
                 case "1":
-                    this.button1Rectangle.Fill = blue;
+                    this.button1Rectangle.Fill = accentBrush;
                     break;
                 case "2":
-                    this.button2Rectangle.Fill = blue;
+                    this.button2Rectangle.Fill = accentBrush;
                     break;
                 case "3":
-                    this.button3Rectangle.Fill = blue;
+                    this.button3Rectangle.Fill = accentBrush;
                     break;
                 case "4":
-                    this.button4Rectangle.Fill = blue;
+                    this.button4Rectangle.Fill = accentBrush;
                     break;
                 case "5":
-                    this.button5Rectangle.Fill = blue;
+                    this.button5Rectangle.Fill = accentBrush;
                     break;
                 case "6":
-                    this.button6Rectangle.Fill = blue;
+                    this.button6Rectangle.Fill = accentBrush;
                     break;
                 case "7":
-                    this.button7Rectangle.Fill = blue;
+                    this.button7Rectangle.Fill = accentBrush;
                     break;
                 case "8":
-                    this.button8Rectangle.Fill = blue;
+                    this.button8Rectangle.Fill = accentBrush;
                     break;
                 case "9":
-                    this.button9Rectangle.Fill = blue;
+                    this.button9Rectangle.Fill = accentBrush;
                     break;
                 case "0":
-                    this.button0Rectangle.Fill = blue;
+                    this.button0Rectangle.Fill = accentBrush;
                     break;
                 case "star":
-                    this.buttonStarRectangle.Fill = blue;
+                    this.buttonStarRectangle.Fill = accentBrush;
                     break;
                 case "space":
-                    this.buttonSpaceRectangle.Fill = blue;
+                    this.buttonSpaceRectangle.Fill = accentBrush;
                     break;
                 case "smileys":
-                    this.buttonSmileysRectangle.Fill = blue;
+                    this.buttonSmileysRectangle.Fill = accentBrush;
                     break;
                 case "delete":
-                    this.buttonDeleteRectangle.Fill = blue;
+                    this.buttonDeleteRectangle.Fill = accentBrush;
                     break;
                 case "dot":
-                    this.buttonDotRectangle.Fill = blue;
+                    this.buttonDotRectangle.Fill = accentBrush;
                     break;
             }
         }
