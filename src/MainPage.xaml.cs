@@ -316,7 +316,7 @@ namespace _9_Keyboard
                     n = i;
                     // Deletes by the entry's length, not 1, so multi-character entries such as ".
                     // " or ":)" are removed whole. Example: pendingCharacter ":D" removes two
-                    // characters before ";)" would be replaced by ":(".
+                    // characters before ":(" is appended.
                     delete(characters[n].Length);
                 }
             }
